@@ -163,6 +163,16 @@ public class InputReader : MonoBehaviour
         // Read every FixedUpdate by CameraController.
         PlayerInputs.gamepadRightStick = value.Get<Vector2>();
     }
+
+    private void OnToggleAimingMode(InputValue value)
+    {
+        if (Triggered(value))
+        {
+            // Switches between the Explore and Aiming cameras, then lets the animator follow.
+            PlayerStateMachine.ToggleMode(PlayerStateMachine.PlayerMode.explore, PlayerStateMachine.PlayerMode.aiming);
+            EventManager.TriggerEvent(Events.TOGGLE_AIMING_MODE);
+        }
+    }
     #endregion
 
     #region Chat Control Map

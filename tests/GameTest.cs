@@ -24,12 +24,14 @@ public abstract class GameTest
     }
 
     // Runs example commands and returns what they printed.
-    protected static string Do(params string[] lines)
+    protected static string Do(params string[] lines) => Printed(() => { foreach (var line in lines) Example.Run(line); });
+
+    protected static string Printed(Action act)
     {
         var output = new StringWriter();
         var console = Console.Out;
         Console.SetOut(output);
-        try { foreach (var line in lines) Example.Run(line); }
+        try { act(); }
         finally { Console.SetOut(console); }
         return output.ToString();
     }

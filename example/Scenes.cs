@@ -47,10 +47,10 @@ public static partial class Example
     static void Prefabs()
     {
         player = Obj("Player", prefabs);
+        Set(player.AddComponent<CharacterController>(), "height", 2f);
         var animator = Set(player.AddComponent<Animator>(), "triggerStates", new[] {
             new Animator.TriggerState { trigger = "softLanding", state = "SoftLanding", length = 0.4f },
             new Animator.TriggerState { trigger = "hardLanding", state = "HardLanding", length = 0.8f } });
-        Set(player.AddComponent<CharacterController>(), "height", 2f);
         var networkAnimator = Set(player.AddComponent<NetworkAnimator>(), "animator", animator);
         var playerScript = player.AddComponent<Player>();
         player.AddComponent<ChatBehaviour>();

@@ -18,9 +18,9 @@ namespace Steamworks
         public override string ToString() => m_SteamID.ToString();
     }
 
-    public enum ELobbyType { k_ELobbyTypePrivate, k_ELobbyTypeFriendsOnly, k_ELobbyTypePublic }
+    public enum ELobbyType { k_ELobbyTypeFriendsOnly = 1 }
 
-    public enum EResult { k_EResultOK = 1, k_EResultFail = 2 }
+    public enum EResult { k_EResultOK = 1 }
 
     public struct LobbyCreated_t
     {

@@ -201,7 +201,8 @@ public static partial class Example
 
     static GameObject UI(string name, GameObject parent) => Obj(name, parent, ui: true);
 
-    static T Set<T>(T component, params object[] fields)
+    // Sets serialized fields by name, as the editor does.
+    public static T Set<T>(T component, params object[] fields)
     {
         for (int i = 0; i < fields.Length; i += 2) Field(component.GetType(), (string)fields[i]).SetValue(component, fields[i + 1]);
         return component;

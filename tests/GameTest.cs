@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -45,11 +44,4 @@ public abstract class GameTest
     protected static Transform Me => Obj("Player [connId=0]").transform;
     protected static string Selected() => EventSystem.current.currentSelectedGameObject?.name;
     protected static string Status() => Example.Look().Split('\n').Last();
-
-    protected static T Set<T>(T component, string field, object value)
-    {
-        for (var t = component.GetType(); t != null; t = t.BaseType)
-            t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly)?.SetValue(component, value);
-        return component;
-    }
 }

@@ -131,7 +131,7 @@ public class MenuTests : GameTest
         ((RectTransform)text.transform).sizeDelta = new Vector2(180, 40);
         ((RectTransform)panel.transform).sizeDelta = new Vector2(200, 10);
         var message = text.gameObject.AddComponent<ChatMessageSimple>();
-        Set(Set(message, "messageText", text), "backgroundPanel", panel).DisplayMessage("hi");
+        Example.Set(message, "messageText", text, "backgroundPanel", panel).DisplayMessage("hi");
         Assert.Equal("hi", text.text);
         Assert.Equal(200f, ((RectTransform)panel.transform).sizeDelta.x);
         Assert.Equal(48f, ((RectTransform)panel.transform).sizeDelta.y);
@@ -141,7 +141,7 @@ public class MenuTests : GameTest
     public void FieldButtonSelectsFieldThenItselfAfterEditing()
     {
         var field = new GameObject("Field").AddComponent<TMP_InputField>();
-        var button = Set(new GameObject("FieldButton").AddComponent<FieldInputButtonSelect>(), "inputFieldToSelect", field);
+        var button = Example.Set(new GameObject("FieldButton").AddComponent<FieldInputButtonSelect>(), "inputFieldToSelect", field);
         button.InputFieldSelectOnClick();
         Assert.Equal("Field", Selected());
         button.InputFieldOnEndEdit();

@@ -80,7 +80,7 @@ public class SessionTests : GameTest
     public void NameTagShowsSyncedCodeNameAsPlainText()
     {
         var text = new GameObject("Tag").AddComponent<TMP_Text>();
-        Set(text.gameObject.AddComponent<PlayerNameTag>(), "playerNameText", text).SetCodeName("<b>Bob</b>");
+        Example.Set(text.gameObject.AddComponent<PlayerNameTag>(), "playerNameText", text).SetCodeName("<b>Bob</b>");
         Engine.Frame();
         Assert.Equal("<b>Bob</b>", text.text);
         Assert.False(text.richText);

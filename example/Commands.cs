@@ -53,6 +53,9 @@ public static partial class Example
                 case "gamepad":
                     InputSystem.AddDevice<Gamepad>();
                     break;
+                case "mouse" when words.Length > 2:
+                    UnityEngine.Input.MoveMouse(Number(words[1]), Number(words[2]));
+                    break;
                 case "invite" when ulong.TryParse(name, out ulong lobby):
                     SteamOverlay.AcceptInvite(new CSteamID(lobby));
                     break;
@@ -114,7 +117,7 @@ public static partial class Example
     {
         switch (c)
         {
-            case CharacterController:
+            case CharacterController or CinemachineBrain:
                 Vector3 p = c.transform.position, f = c.transform.forward;
                 return $" pos=({N(p.x)}, {N(p.y)}, {N(p.z)}) yaw={N((MathF.Atan2(f.x, f.z) * Mathf.Rad2Deg + 360f) % 360f)}";
             case TMP_Text text:

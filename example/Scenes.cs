@@ -132,7 +132,7 @@ public static partial class Example
         Wake();
         Root("GameState").AddComponent<GameState>();
         var mainCamera = Root("Main Camera");
-        mainCamera.transform.position = new Vector3(0, 3, -6);
+        mainCamera.AddComponent<CinemachineBrain>();
         var cameras = Root("Cameras");
         var explore = Obj("ExploreCam", cameras);
         var freeLook = explore.AddComponent<CinemachineFreeLook>();

@@ -56,7 +56,8 @@ public class MenuTests : GameTest
         Assert.Equal($"Join Code: {SteamLobby.joinCode}", Text("JoinCodeText"));
         Assert.StartsWith("cursor=None selected=none map=PauseMenuControls", Status());
         Assert.False(Shown("HUD") || Shown("OpenChat") || Shown("ChatOutput"));
-        Assert.Equal(0f, Explore.m_XAxis.m_MaxSpeed);
+        Do("mouse 5 5");
+        Assert.Equal(0f, Explore.m_XAxis.Value);
         Assert.Contains("Join code copied", Do("click CopyJoinCode"));
         Assert.Equal(SteamLobby.joinCode, GUIUtility.systemCopyBuffer);
     }
@@ -81,13 +82,14 @@ public class MenuTests : GameTest
     {
         Do("PauseGame", "click Options", "slide MouseX 300", "slide MouseY 40", "EscapePauseMenu", "click Resume");
         Assert.Equal(300f, PlayerPrefs.GetFloat(Options.MOUSE_SENSITIVITY_X));
-        Assert.Equal(300f, Explore.m_XAxis.m_MaxSpeed);
-        Assert.Equal(40f, Explore.m_YAxis.m_MaxSpeed);
+        Do("mouse 1 1");
+        Assert.Equal(6f, Explore.m_XAxis.Value, 2);
+        Assert.Equal(0.8f, Explore.m_YAxis.Value, 2);
         Do("PauseGame", "click Options");
         Assert.Equal(300f, Get<Slider>("MouseX").value);
-        Do("click Defaults", "click Close", "click Resume");
-        Assert.Equal(650f, Explore.m_XAxis.m_MaxSpeed);
-        Assert.Equal(20f, Explore.m_YAxis.m_MaxSpeed);
+        Do("click Defaults", "click Close", "click Resume", "mouse 1 -1");
+        Assert.Equal(19f, Explore.m_XAxis.Value, 2);
+        Assert.Equal(0.4f, Explore.m_YAxis.Value, 2);
     }
 
     [Fact]

@@ -12,12 +12,15 @@ public class MovementTests : GameTest
     [Fact]
     public void WalksAndSprintsRelativeToCameraTurningToMovement()
     {
-        Do("Move 0 1", "wait 1", "Move 0 0");
-        Assert.Equal(3.06f, Me.position.z, 2);
-        Assert.Equal(0f, Yaw, 1);
+        Assert.Contains("Main Camera pos=(0.00, 1.00, -5.00) yaw=0.00", Example.Look());
+        Do("mouse 5 0", "Move 0 1", "wait 1", "Move 0 0");
+        Assert.Equal(2.77f, Me.position.x, 2);
+        Assert.Equal(1.29f, Me.position.z, 2);
+        Assert.Equal(65f, Yaw, 1);
+        Assert.Contains("Main Camera pos=(-1.76, 1.00, -0.82) yaw=65.00", Example.Look());
         Do("Sprint 1", "Move 1 0", "wait 1", "Move 0 0", "Sprint 0");
-        Assert.Equal(6.12f, Me.position.x, 2);
-        Assert.Equal(90f, Yaw, 1);
+        Assert.Equal(2.77f + 6.12f * System.MathF.Sin(155 * Mathf.Deg2Rad), Me.position.x, 2);
+        Assert.Equal(155f, Yaw, 1);
     }
 
     [Fact]
@@ -80,10 +83,14 @@ public class MovementTests : GameTest
     [Fact]
     public void AimingModeSwitchesCamerasAndBack()
     {
-        Do("ToggleAimingMode");
+        Do("Move 1 0", "wait 1", "Move 0 0", "ToggleAimingMode");
         Assert.True(Shown("AimingCam"));
         Assert.False(Shown("ExploreCam"));
         Assert.Equal(PlayerStateMachine.PlayerMode.aiming, PlayerStateMachine.playerMode);
+        Do("Move 1 0", "wait 1", "Move 0 0");
+        Assert.Equal(-3.06f, Me.position.z, 2);
+        Assert.Equal(90f, Yaw, 1);
+        Assert.Contains("Main Camera pos=(0.06, 1.00, -3.06) yaw=90.00", Example.Look());
         Do("ToggleAimingMode");
         Assert.True(Shown("ExploreCam"));
         Assert.False(Shown("AimingCam"));
@@ -113,13 +120,13 @@ public class MovementTests : GameTest
     [Fact]
     public void CursorLockToggleFreezesAndRestoresLookSpeeds()
     {
-        Do("CursorLockToggle 1");
+        Do("CursorLockToggle 1", "mouse 5 1");
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.Equal(0f, Explore.m_XAxis.m_MaxSpeed);
-        Assert.Equal(0f, Explore.m_YAxis.m_MaxSpeed);
-        Do("CursorLockToggle 0");
+        Assert.Equal(0f, Explore.m_XAxis.Value);
+        Assert.Equal(0f, Explore.m_YAxis.Value);
+        Do("CursorLockToggle 0", "mouse 5 1", "mouse 0 5");
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.Equal(650f, Explore.m_XAxis.m_MaxSpeed);
-        Assert.Equal(20f, Explore.m_YAxis.m_MaxSpeed);
+        Assert.Equal(65f, Explore.m_XAxis.Value, 2);
+        Assert.Equal(1f, Explore.m_YAxis.Value);
     }
 }

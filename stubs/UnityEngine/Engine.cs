@@ -41,6 +41,7 @@ namespace UnityEngine
             var now = doomed.ToArray();
             doomed.Clear();
             foreach (var o in now) Kill(o);
+            Input.mouse = Vector2.zero;
         }
 
         static IEnumerable<Behaviour> Live() => behaviours.ToArray().Where(b => b.live);

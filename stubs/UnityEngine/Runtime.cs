@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's runtime services: Time (0.02 s frames), PlayerPrefs in memory, Cursor,
-// Debug.Log to standard output, Application.Quit, the clipboard (TextEditor, GUIUtility), Canvas
-// and SceneManager.
+// Debug.Log to standard output, Application.Quit, the clipboard (TextEditor, GUIUtility), Canvas,
+// SceneManager, and the mouse axes of the input manager.
 using System;
 using System.Collections.Generic;
 
@@ -10,6 +10,16 @@ namespace UnityEngine
     {
         public static float deltaTime => 0.02f;
         public static float time => Engine.frameCount * 0.02f;
+    }
+
+    public static class Input
+    {
+        internal static Vector2 mouse;
+
+        // What the mouse does here: it moves by that much during the next frame.
+        public static void MoveMouse(float x, float y) => mouse = new Vector2(x, y);
+
+        public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouse.x : axisName == "Mouse Y" ? mouse.y : 0f;
     }
 
     public static class PlayerPrefs

@@ -56,6 +56,8 @@ public static partial class Example
                 case "mouse" when words.Length > 2:
                     UnityEngine.Input.MoveMouse(Number(words[1]), Number(words[2]));
                     break;
+                case "client" when Mirror.RemoteClient.Connect():
+                    break;
                 case "invite" when ulong.TryParse(name, out ulong lobby):
                     SteamOverlay.AcceptInvite(new CSteamID(lobby));
                     break;

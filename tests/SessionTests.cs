@@ -57,10 +57,14 @@ public class SessionTests : GameTest
     [Fact]
     public void OtherPlayersCopyLosesAuthorityOnlyParts()
     {
+        Assert.Equal("Nothing here matches \"client\"\n", Do("client"));
         Host();
-        MyNetworkManager.Instance.OnServerAddPlayer(new NetworkConnectionToClient(1));
-        Do("wait 0.1");
+        Assert.Contains("New player added: Player [connId=1]", Do("client", "wait 0.1"));
         var other = Obj("Player [connId=1]");
+        Vector3 start = other.transform.position;
+        Do("Move 0 1", "wait 1", "Move 0 0");
+        Assert.Equal(start, other.transform.position);
+        Assert.Equal(3.06f, Me.position.z, 2);
         Assert.Equal(2, other.transform.childCount);
         Assert.Equal("Head", other.transform.GetChild(0).gameObject.name);
         Assert.Equal("NameTag", other.transform.GetChild(1).gameObject.name);
@@ -74,6 +78,7 @@ public class SessionTests : GameTest
         Assert.NotNull(Me.GetComponent<AnimationController>());
         Assert.Equal(3, Me.childCount);
         Assert.Same(Me.gameObject, NetworkClient.localPlayer);
+        Assert.Contains("New player added: Player [connId=2]", Do("client"));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 // Stand-in for Mirror networking in one process, as on a host: commands and RPCs run as plain
 // calls, SyncVar hooks run when a value changes (checked every frame), the host owns connection 0,
 // and a client finds no other machine to reach, so it is disconnected on the next frame.
+// RemoteClient is what a client on another machine does when it reaches this host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,6 +55,8 @@ namespace Mirror
     public static class NetworkServer
     {
         public static bool active { get; internal set; }
+        internal static NetworkManager manager;
+        internal static int lastConnectionId;
 
         // Connection 0 is the host's own client, so it owns its player.
         public static void AddPlayerForConnection(NetworkConnectionToClient conn, GameObject player)
@@ -65,6 +68,17 @@ namespace Mirror
 
         static IEnumerable<GameObject> Tree(GameObject g) =>
             Enumerable.Range(0, g.transform.childCount).SelectMany(i => Tree(g.transform.GetChild(i).gameObject)).Prepend(g);
+    }
+
+    public static class RemoteClient
+    {
+        // Only a host can be reached: its next connection asks the manager for its player.
+        public static bool Connect()
+        {
+            if (!NetworkServer.active) return false;
+            NetworkServer.manager.OnServerAddPlayer(new NetworkConnectionToClient(++NetworkServer.lastConnectionId));
+            return true;
+        }
     }
 
     public static class NetworkClient
@@ -99,6 +113,8 @@ namespace Mirror
         public void StartHost()
         {
             NetworkServer.active = true;
+            NetworkServer.manager = this;
+            NetworkServer.lastConnectionId = 0;
             SceneManager.LoadScene(onlineScene);
             OnServerAddPlayer(new NetworkConnectionToClient(0));
         }

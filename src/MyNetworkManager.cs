@@ -46,5 +46,6 @@ public class MyNetworkManager : NetworkManager
             DontDestroyOnLoad(Instantiate(DisconnectNoticeMenuPrefab));
             Cursor.lockState = CursorLockMode.None;
         }
+        intentionalClientDisconnect = false;
     }
 }

@@ -90,6 +90,7 @@ public class SteamLobby : MonoBehaviour
             return;
         }
 
+        joinCode = string.Empty;
         SteamMatchmaking.CreateLobby(_lobbyJoinMode, MyNetworkManager.Instance.maxConnections);
     }
 
@@ -136,7 +137,7 @@ public class SteamLobby : MonoBehaviour
             return;
         }
 
-        codeNameWarningText.text = string.Empty;
+        joinCodeWarningText.text = string.Empty;
 
         try
         {

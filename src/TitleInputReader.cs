@@ -1,6 +1,7 @@
 /*
  * On the title screen, Back moves the UI selection from the name or code input field up to that
- * field's parent object. When neither field is selected, it closes the join menu.
+ * field's parent object. When neither field is selected, it leaves the join menu for the main
+ * menu, as the join menu's Back button does.
  */
 using UnityEngine;
 using UnityEngine.InputSystem;
@@ -42,7 +43,7 @@ public class TitleInputReader : MonoBehaviour
             }
             else
             {
-                JoinMenu.SetActive(false);
+                JoinMenu.transform.parent.GetComponent<SteamLobby>().BackFromJoinMenuOnClick();
             }
         }
     }

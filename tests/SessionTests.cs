@@ -10,6 +10,7 @@ public class SessionTests : GameTest
     [Fact]
     public void HostingOpensLobbyAndSpawnsOwnPlayerWithName()
     {
+        Do("type CodeNameInput Bob", "click Join", "type JoinCodeInput abc", "click Enter", "Back");
         string output = Host();
         Assert.Contains($"New lobby ID: {SteamLobby.lobbyID}, processed join code ID: {SteamLobby.joinCode}", output);
         Assert.Contains("New player added: Player [connId=0]", output);
@@ -27,8 +28,10 @@ public class SessionTests : GameTest
         Host();
         string code = SteamLobby.joinCode;
         CSteamID lobby = SteamLobby.lobbyID;
-        Do("PauseGame", "click Quit", "click ToTitle", "type CodeNameInput Bob", "click Join", $"type JoinCodeInput {code}");
-        string output = Do("click Enter", "wait 0.1");
+        Do("PauseGame", "click Quit", "click ToTitle", "type CodeNameInput Bob", "click Join", "type JoinCodeInput 12", "click Enter");
+        Assert.Equal("Not a valid join code.", Text("JoinCodeWarning"));
+        string output = Do($"type JoinCodeInput {code}", "click Enter", "wait 0.1");
+        Assert.Equal("", Text("JoinCodeWarning"));
         Assert.Contains($"Parsing successful, raw joinID: {lobby}", output);
         Assert.Contains($"Client connecting to \"{SteamUser.GetSteamID()}\"", output);
     }
@@ -36,6 +39,7 @@ public class SessionTests : GameTest
     [Fact]
     public void ClientThatLosesItsHostGetsNoticeThatOkCloses()
     {
+        Do("type CodeNameInput Alice", "click Host", "wait 1", "PauseGame", "click Quit", "click ToTitle");
         string output = Do("type CodeNameInput Bob", "click Join", "type JoinCodeInput 86lqfvkcTR", "click Enter", "wait 1");
         Assert.Contains("Parsing successful, raw joinID: 109775240917168185", output);
         Assert.True(Shown("DisconnectNotice(Clone)") && Shown("JoinMenu"));

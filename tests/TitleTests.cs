@@ -67,6 +67,9 @@ public class TitleTests : GameTest
         Assert.Equal("JoinCodeButton", Selected());
         Do("Back");
         Assert.False(Shown("JoinMenu"));
+        Assert.True(Shown("MainMenu"));
+        Do("Back");
+        Assert.True(Shown("MainMenu") && !Shown("JoinMenu"));
     }
 
     [Fact]

@@ -53,8 +53,8 @@ namespace Cinemachine
         // The mouse turns the axes at their max speeds; Y stays within 0 to 1.
         internal void Turn()
         {
-            m_XAxis.Value += Input.GetAxis("Mouse X") * m_XAxis.m_MaxSpeed * Time.deltaTime;
-            m_YAxis.Value = Mathf.Clamp(m_YAxis.Value + Input.GetAxis("Mouse Y") * m_YAxis.m_MaxSpeed * Time.deltaTime, 0f, 1f);
+            m_XAxis.Value += Input.mouse.x * m_XAxis.m_MaxSpeed * Time.deltaTime;
+            m_YAxis.Value = Mathf.Clamp(m_YAxis.Value + Input.mouse.y * m_YAxis.m_MaxSpeed * Time.deltaTime, 0f, 1f);
         }
 
         // Around Follow at the middle orbit's radius: heading m_XAxis.Value degrees (0 looks toward

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's runtime services: Time (0.02 s frames), PlayerPrefs in memory, Cursor,
 // Debug.Log to standard output, Application.Quit, the clipboard (TextEditor, GUIUtility), Canvas,
-// SceneManager, and the mouse axes of the input manager.
+// SceneManager, and the mouse's movement in this frame, which Cinemachine reads.
 using System;
 using System.Collections.Generic;
 
@@ -18,8 +18,6 @@ namespace UnityEngine
 
         // What the mouse does here: it moves by that much during the next frame.
         public static void MoveMouse(float x, float y) => mouse = new Vector2(x, y);
-
-        public static float GetAxis(string axisName) => axisName == "Mouse X" ? mouse.x : axisName == "Mouse Y" ? mouse.y : 0f;
     }
 
     public static class PlayerPrefs

@@ -72,6 +72,11 @@ public class ChatUI : MonoBehaviour
         EventManager.StopListening(Events.OPEN_PAUSE_MENU, DisableChatUI);
         EventManager.StopListening(Events.CLOSE_PAUSE_MENU, EnableChatUI);
     }
+
+    private void OnDestroy()
+    {
+        ChatBehaviour.OnMessageReceived -= UpdateChatOutput;
+    }
     #endregion
 
     #region Button Controls

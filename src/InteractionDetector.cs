@@ -35,6 +35,7 @@ public class InteractionDetector : MonoBehaviour
             currentVisibleInteractable = otherCollider.GetComponent<IInteractable>();
             GameState.Instance.interactableState = true;
             // Instantiated without a parent, so the prompt sits at the scene root.
+            Destroy(_InteractionUIInstance);
             _InteractionUIInstance = Instantiate(InteractionUIPrefab);
         }
     }

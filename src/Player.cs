@@ -41,7 +41,7 @@ public class Player : NetworkBehaviour
             // Destroy all components in the list and then clear it
             foreach (Component component in ComponentsForPlayerAuthority)
             {
-                Destroy(component as Behaviour);
+                Destroy(component);
             }
             // Array.Clear only nulls the entries, and the Destroy calls above take effect at the
             // end of the frame.

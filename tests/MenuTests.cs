@@ -107,6 +107,7 @@ public class MenuTests : GameTest
     public void QuitToTitleStopsSessionAndHostingAgainStartsNewOne()
     {
         string code = SteamLobby.joinCode;
+        TMP_Text oldChat = Get<TMP_Text>("ChatText");
         Do("PauseGame", "click Quit", "click Cancel");
         Assert.False(Shown("QuitPopUp(Clone)"));
         Do("click Quit", "click ToTitle");
@@ -116,6 +117,8 @@ public class MenuTests : GameTest
         Host();
         Assert.NotEqual(code, SteamLobby.joinCode);
         Assert.Single(Example.Active(), g => g.name.StartsWith("Player"));
+        Do("OpenChat", "type ChatInput Hi", "SendMessage");
+        Assert.Equal("", oldChat.text);
     }
 
     [Fact]

@@ -92,9 +92,12 @@ namespace UnityEngine
             }
             else if (o is Component c)
             {
-                if (c is Behaviour b && b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); }
-                if (c is Behaviour d && d.awoken) Call(d, "OnDestroy");
-                if (c is Behaviour) behaviours.Remove((Behaviour)c);
+                if (c is Behaviour b)
+                {
+                    if (b.onEnabled) { b.onEnabled = false; Call(b, "OnDisable"); }
+                    if (b.awoken) Call(b, "OnDestroy");
+                    behaviours.Remove(b);
+                }
                 if (c is not Transform) c.gameObject.components.Remove(c);
             }
             o.destroyed = true;

@@ -26,7 +26,7 @@ public class PlayerController : MonoBehaviour
     private Vector3 cameraRight = Vector3.zero;
     private Vector3 cameraForward = Vector3.zero;
 
-    private float timeSinceFall;
+    private float fallStartTime;
     private float moveAnimationSpeed;
 
     private bool updateRotation;
@@ -99,7 +99,7 @@ public class PlayerController : MonoBehaviour
             else
             {
                 PlayerStateMachine.SetState(PlayerStateMachine.PlayerState.falling);
-                timeSinceFall = Time.time;
+                fallStartTime = Time.time;
                 EventManager.TriggerEvent(Events.FALLING);
             }
         }
@@ -108,7 +108,7 @@ public class PlayerController : MonoBehaviour
             // Makes player idle
             AnimInputs.walkSpeedMultiplier = 0f;
             // For example, a fall that began at 12.0 s, read at 12.75 s, gives 0.75.
-            AnimInputs.fallTime = Time.time - timeSinceFall;
+            AnimInputs.fallTime = Time.time - fallStartTime;
 
             if (characterController.isGrounded)
             {

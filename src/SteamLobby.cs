@@ -107,7 +107,7 @@ public class SteamLobby : MonoBehaviour
     public void EnterJoinCodeOnClick()
     {
         joinCode = joinCodeInputField.text;
-        string oldJoinCode = DecodeJoinCode(joinCode);
+        string decodedJoinCode = DecodeJoinCode(joinCode);
 
         if (joinCode.Length == 0)
         {
@@ -119,7 +119,7 @@ public class SteamLobby : MonoBehaviour
         CSteamID steamIDLobby;
         try
         {
-            steamIDLobby = new CSteamID(ulong.Parse(oldJoinCode));
+            steamIDLobby = new CSteamID(ulong.Parse(decodedJoinCode));
             Debug.Log("Parsing successful, raw joinID: " + steamIDLobby);
         }
         catch
@@ -236,12 +236,12 @@ public class SteamLobby : MonoBehaviour
     private static string DecodeJoinCode(string oldNumber)
     {
         long newNumber = 0;
-        long stringCounter = 1;
+        long placeValue = 1;
         foreach (char c in oldNumber.ToCharArray().Reverse())
         {
             long index = STRING_BASE.IndexOf(c);
-            newNumber += index * stringCounter;
-            stringCounter *= STRING_BASE.Length;
+            newNumber += index * placeValue;
+            placeValue *= STRING_BASE.Length;
         }
         return newNumber.ToString();
     }

@@ -16,9 +16,9 @@ public class ChatBehaviour : NetworkBehaviour
     [Command]
     private void CmdSendMessage(string message)
     {
-        string _codeName = GetComponent<Player>().codeName;
+        string codeName = GetComponent<Player>().codeName;
 
-        RpcHandleMessage($"[{AsPlainText(_codeName)}]: {AsPlainText(message)}");
+        RpcHandleMessage($"[{AsPlainText(codeName)}]: {AsPlainText(message)}");
     }
 
     private static string AsPlainText(string text)

@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Cinemachine;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -41,6 +42,7 @@ public abstract class GameTest
     protected static bool Shown(string name) => Obj(name) != null;
     protected static T Get<T>(string name) where T : Component => Example.Find<T>(name);
     protected static string Text(string name) => Get<TMP_Text>(name).text;
+    protected static CinemachineFreeLook Explore => Get<CinemachineFreeLook>("ExploreCam");
     protected static Transform Me => Obj("Player [connId=0]").transform;
     protected static string Selected() => EventSystem.current.currentSelectedGameObject?.name;
     protected static string Status() => Example.Look().Split('\n').Last();

@@ -1,4 +1,3 @@
-using Cinemachine;
 using Mirror;
 using TMPro;
 using UnityEngine;
@@ -8,8 +7,6 @@ using Xunit;
 public class MenuTests : GameTest
 {
     public MenuTests() => Host();
-
-    static CinemachineFreeLook Explore => Get<CinemachineFreeLook>("ExploreCam");
 
     [Fact]
     public void ChatOpensSendsToAllWithSenderNameAndCloses()

@@ -1,4 +1,3 @@
-using Cinemachine;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +6,6 @@ public class MovementTests : GameTest
     public MovementTests() => Host();
 
     static float Yaw => (Mathf.Rad2Deg * System.MathF.Atan2(Me.forward.x, Me.forward.z) + 360f) % 360f;
-    static CinemachineFreeLook Explore => Obj("Cameras").transform.GetChild(0).GetComponent<CinemachineFreeLook>();
 
     [Fact]
     public void WalksAndSprintsRelativeToCameraTurningToMovement()

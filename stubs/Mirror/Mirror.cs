@@ -62,12 +62,9 @@ namespace Mirror
         public static void AddPlayerForConnection(NetworkConnectionToClient conn, GameObject player)
         {
             bool local = conn.connectionId == 0;
-            foreach (var b in Tree(player).SelectMany(g => g.GetComponents<NetworkBehaviour>())) b.isOwned = local;
+            foreach (var b in player.GetComponents<NetworkBehaviour>()) b.isOwned = local;
             if (local) NetworkClient.localPlayer = player;
         }
-
-        static IEnumerable<GameObject> Tree(GameObject g) =>
-            Enumerable.Range(0, g.transform.childCount).SelectMany(i => Tree(g.transform.GetChild(i).gameObject)).Prepend(g);
     }
 
     public static class RemoteClient

@@ -132,7 +132,7 @@ namespace UnityEngine
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
             for (var t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(all))
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField)))) f.SetValue(to, CopyValue(f.GetValue(from), map));
+                    if (f.IsPublic || f.IsDefined(typeof(SerializeField))) f.SetValue(to, CopyValue(f.GetValue(from), map));
         }
 
         static object CopyValue(object value, Dictionary<object, object> map)
